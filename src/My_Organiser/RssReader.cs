@@ -159,10 +159,10 @@ namespace My_Organiser
                 rss.mText = rss.mText.Replace("&#8230;", "...");
                 rss.mText = rss.mText.Replace("&#8221;", "\"");
                 rss.mText = rss.mText.Replace("&#8220;", "\"");
-                // "\n\r" becomes "\n" wherever a blank line had made "\n\n", so doubled line
-                // breaks collapse.
+                // Each line break becomes "\n\r", then a doubled one collapses to one, so a blank
+                // line goes.
                 rss.mText = rss.mText.Replace("\n", "\n\r");
-                rss.mText = rss.mText.Replace("\n\n", "\n");
+                rss.mText = rss.mText.Replace("\n\r\n\r", "\n\r");
 
 
 
