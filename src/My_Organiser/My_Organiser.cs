@@ -78,15 +78,14 @@ namespace My_Organiser
                 StreamReader read = new StreamReader(file);
                 String show = read.ReadToEnd().Replace("\n", "").Replace("\r", "");
                 if (show == "1")
-                    file.SetLength(0);
-                read.Close();
-                file.Close();
-                if (show == "1")
                 {
+                    file.SetLength(0);
                     Show();
                     WindowState = FormWindowState.Normal;
                     Activate();
                 }
+                read.Close();
+                file.Close();
             }
             catch (IOException)
             {
