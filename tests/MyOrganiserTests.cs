@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -104,6 +105,38 @@ namespace My_Organiser
         }
 
         [Fact]
+        public void secondStartWritesShowTxtAndGivesUpOnLockedFile()
+        {
+            String show = Application.StartupPath + "\\show.txt";
+            // Main looks for another process named "My Organiser"; a copy of sleep stands in for it.
+            File.Copy("/bin/sleep", Path.Combine(mDir, "My Organiser"), true);
+            Process running = Process.Start(Path.Combine(mDir, "My Organiser"), "60");
+            try
+            {
+                using (new Mutex(true, "My Organiser"))
+                {
+                    File.WriteAllText(show, "");
+                    runMain();
+                    Assert.Equal("1", File.ReadAllText(show).Trim());
+                    using (new FileStream(show, FileMode.Open, FileAccess.Read, FileShare.None))
+                        runMain();
+                }
+            }
+            finally
+            {
+                running.Kill();
+            }
+        }
+
+        static void runMain()
+        {
+            Thread main = new Thread(() => typeof(My_Organiser).Assembly.EntryPoint.Invoke(null, null));
+            main.IsBackground = true;
+            main.Start();
+            Assert.True(main.Join(20000));
+        }
+
+        [Fact]
         public void windowListsFeedsSelectsHidesAndRefreshes()
         {
             String first = feed("first.xml", rss(item("One", "&lt;p&gt;Hello &lt;b&gt;world&lt;/b&gt;&lt;/p&gt;") + item("Two", "2")), Encoding.UTF8);
@@ -139,6 +172,11 @@ namespace My_Organiser
             RssReader reader = read(xml, Encoding.GetEncoding("ISO-8859-2"), "-1");
             Assert.Equal("ISO-8859-2", reader.mEncode);
             Assert.Equal("Zażółć gęślą", reader.list[0].mTitle);
+            Assert.Equal("Zażółć gęślą", read(xml.Replace("\"1.0\" encoding=\"ISO-8859-2\"", "'1.0' encoding='ISO-8859-2'"), Encoding.GetEncoding("ISO-8859-2"), "-1").list[0].mTitle);
+            // Without a declaration the feed is UTF-8, even where its text says "encoding".
+            reader = read(rss(item("Zażółć", "encoding \"x\"")).Substring(38), Encoding.UTF8, "-1");
+            Assert.Equal("utf-8", reader.mEncode);
+            Assert.Equal("Zażółć", reader.list[0].mTitle);
         }
 
         [Fact]
@@ -155,9 +193,10 @@ namespace My_Organiser
         }
 
         [Fact]
-        public void blankLineInDescriptionCollapses()
+        public void descriptionLosesTagsAndBlankLines()
         {
-            Assert.Equal("a\n\rb", read(rss(item("T", "a\n\nb")), Encoding.UTF8, "utf-8").list[0].mText);
+            RssReader reader = read(rss(item("T", "a\n\nb") + item("U", "1 &gt; 0 &lt;b&gt;x&lt;/b&gt;") + item("V", "a &lt; b")), Encoding.UTF8, "utf-8");
+            Assert.Equal(new String[] { "a\r\nb", "1 > 0 x", "a < b" }, reader.list.Select(m => m.mText).ToArray());
         }
     }
 }

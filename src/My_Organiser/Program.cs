@@ -26,14 +26,15 @@ namespace My_Organiser
 
                 if (p.Count != 0)
                 {
-                // Only a different process is signalled. The write is retried until it succeeds
-                // because the running copy may have show.txt open.
+                // Only a different process is signalled. The write is retried every 100 ms for up to
+                // five seconds because the running copy may have show.txt open.
                 for (int i = 0; i < p.Count; i++)
                     if (p[i].Id != Process.GetCurrentProcess().Id)
-                        for (; ; )
+                        for (int tries = 0; tries < 50; tries++)
                             try
                             {
-                                FileStream file = new FileStream(Application.StartupPath + "\\show.txt", FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                                using (FileStream file = new FileStream(Application.StartupPath + "\\show.txt", FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                                {
                                 StreamWriter write = new StreamWriter(file);
                                 // Truncates first, so the file holds just "1" and no leftover
                                 // text.
@@ -41,10 +42,12 @@ namespace My_Organiser
                                 write.WriteLine("1");
                                 write.Close();
                                 file.Close();
+                                }
                                 break;
                             }
                             catch
                             {
+                                Thread.Sleep(100);
                                 continue;
                             }
                 }

@@ -86,18 +86,23 @@ namespace My_Organiser
             {
 
             
-            // The feed is fetched once as is, the value in quotes after the first "encoding" is
-            // taken, and the feed is fetched again with that encoding. mEncode keeps the result,
-            // so later refreshes skip this first fetch.
+            // The feed is fetched once as is, the value in quotes after "encoding" in the XML
+            // declaration (up to the first "?>") is taken, or UTF-8 when there is none, and the
+            // feed is fetched again with that encoding. mEncode keeps the result, so later
+            // refreshes skip this first fetch.
             if (mEncode == "-1")
             {
                 
             
             rssXml = wc.DownloadString(mUrl);
-            int pos = rssXml.IndexOf("encoding");
-            int firstPos = rssXml.IndexOf("\"", pos);
-            int endPos = rssXml.IndexOf("\"", firstPos +1) ;
-            string enc = rssXml.Substring(firstPos + 1, (endPos - firstPos-1));
+            int pos = rssXml.IndexOf("encoding", 0, Math.Max(rssXml.IndexOf("?>"), 0));
+            string enc = "utf-8";
+            if (pos != -1)
+            {
+            int firstPos = rssXml.IndexOfAny(new char[] { '"', '\'' }, pos);
+            int endPos = rssXml.IndexOf(rssXml[firstPos], firstPos +1) ;
+            enc = rssXml.Substring(firstPos + 1, (endPos - firstPos-1));
+            }
             mEncode = enc;
             wc.Encoding = Encoding.GetEncoding(mEncode);
             }
@@ -142,14 +147,14 @@ namespace My_Organiser
                 
                 int firstPos;
                 int endPos;
-                // Each pass removes the text from the first '<' to the first '>', until no '<' is
-                // left.
+                // Each pass removes the text from the first '<' to the next '>' after it, until no
+                // '<' with a '>' after it is left.
                 for(; ;)
                 {
                 firstPos = rss.mText.IndexOf('<');
-                if (firstPos != -1)
+                if (firstPos != -1 && rss.mText.IndexOf('>', firstPos) != -1)
                 {
-                    endPos = rss.mText.IndexOf('>');
+                    endPos = rss.mText.IndexOf('>', firstPos);
                     rss.mText = rss.mText.Remove(firstPos, endPos - firstPos + 1).Trim();
                 }
                 else
@@ -159,10 +164,10 @@ namespace My_Organiser
                 rss.mText = rss.mText.Replace("&#8230;", "...");
                 rss.mText = rss.mText.Replace("&#8221;", "\"");
                 rss.mText = rss.mText.Replace("&#8220;", "\"");
-                // Each line break becomes "\n\r", then a doubled one collapses to one, so a blank
+                // Each line break becomes "\r\n", then a doubled one collapses to one, so a blank
                 // line goes.
-                rss.mText = rss.mText.Replace("\n", "\n\r");
-                rss.mText = rss.mText.Replace("\n\r\n\r", "\n\r");
+                rss.mText = rss.mText.Replace("\n", "\r\n");
+                rss.mText = rss.mText.Replace("\r\n\r\n", "\r\n");
 
 
 
