@@ -152,9 +152,9 @@ namespace My_Organiser
                 for(; ;)
                 {
                 firstPos = rss.mText.IndexOf('<');
-                if (firstPos != -1 && rss.mText.IndexOf('>', firstPos) != -1)
+                endPos = rss.mText.IndexOf('>', firstPos + 1);
+                if (firstPos != -1 && endPos != -1)
                 {
-                    endPos = rss.mText.IndexOf('>', firstPos);
                     rss.mText = rss.mText.Remove(firstPos, endPos - firstPos + 1).Trim();
                 }
                 else
