@@ -16,11 +16,11 @@ namespace My_Organiser
         [STAThread]
         static void Main()
         {
-            bool isNotGetMutex;
+            bool createdNew;
             // The flag is true only when this call created the mutex, meaning no other copy holds
             // it.
-            mMutex = new Mutex(true, "My Organiser", out isNotGetMutex);
-            if( !isNotGetMutex )
+            mMutex = new Mutex(true, "My Organiser", out createdNew);
+            if( !createdNew )
             {
                 List<Process> p = Process.GetProcessesByName("My Organiser").ToList();
 
