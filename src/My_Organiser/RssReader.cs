@@ -142,8 +142,8 @@ namespace My_Organiser
             {
                 RssMessage rss = new RssMessage();
 
-                rss.mTitle = titleList[i].InnerText.ToString().Trim();
-                rss.mText = descriptionList[i].InnerText.ToString().Trim();
+                rss.mTitle = titleList[i].InnerText.Trim();
+                rss.mText = descriptionList[i].InnerText.Trim();
                 
                 int firstPos;
                 int endPos;
@@ -171,8 +171,8 @@ namespace My_Organiser
 
 
 
-                rss.mLink = linkList[i].InnerText.ToString().Trim();
-                rss.mDate = dateList[i].InnerText.ToString().Trim();
+                rss.mLink = linkList[i].InnerText.Trim();
+                rss.mDate = dateList[i].InnerText.Trim();
 
 
                 // Cuts from two characters before the first ':', so the hour and everything after
